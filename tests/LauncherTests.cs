@@ -18,7 +18,7 @@ public class LauncherTests
 	/// prints the window's state.
 	/// </summary>
 	[STAThread]
-	public static void Main(string[] args)
+	static void Main(string[] args)
 	{
 		launcher.Main form = new launcher.Main();
 		ComboBox resolution = Field<ComboBox>(form, "_resolution");
