@@ -37,14 +37,11 @@ public class LauncherTests
 			resolution.SelectedIndex = int.Parse(args[1]);
 		if (args[0] == "credits")
 			Invoke(form, "button2_Click");
-		Console.WriteLine("resolution=" + resolution.Text);
+		Console.WriteLine("shown={0}, {1}, {2}, {3}", resolution.Text, aspect.SelectedIndex, window_mode.Checked, tessellation.SelectedIndex);
 		Console.Write("items=");
 		foreach (object item in resolution.Items)
 			Console.Write(item + "|");
 		Console.WriteLine();
-		Console.WriteLine("aspect=" + aspect.SelectedIndex);
-		Console.WriteLine("window_mode=" + window_mode.Checked);
-		Console.WriteLine("tessellation=" + tessellation.SelectedIndex);
 		Console.Write("forms=");
 		foreach (Form f in Application.OpenForms)
 			Console.Write(f.Text + "|");
@@ -94,20 +91,14 @@ public class LauncherTests
 		Settings(Saved);
 		string state = Launch("start");
 		Assert.Equal("Stand-in Display Adapter - Output 0||800 x 600|1024 x 768|1280 x 720|1280 x 1024|1920 x 1080||Stand-in Display Adapter - Output 1||2560 x 1440|", Value(state, "items"));
-		Assert.Equal("1280 x 1024", Value(state, "resolution"));
-		Assert.Equal("1", Value(state, "aspect"));
-		Assert.Equal("True", Value(state, "window_mode"));
-		Assert.Equal("2", Value(state, "tessellation"));
+		Assert.Equal("1280 x 1024, 1, True, 2", Value(state, "shown"));
 	}
 
 	[Fact]
 	public void StartFallsBackToTheFirstItemForUnknownValues()
 	{
 		Settings(Saved.Replace("1.6", "1.5").Replace("0.01", "0.5").Replace("false", "true"));
-		string state = Launch("start");
-		Assert.Equal("0", Value(state, "aspect"));
-		Assert.Equal("0", Value(state, "tessellation"));
-		Assert.Equal("False", Value(state, "window_mode"));
+		Assert.Equal("1280 x 1024, 0, False, 0", Value(Launch("start"), "shown"));
 	}
 
 	[Fact]
@@ -117,7 +108,7 @@ public class LauncherTests
 		string run = Launch("run", "\"2560 x 1440\"", "2", "False", "1");
 		Assert.Contains("arguments: -bundle-dir bundle", run);
 		Hashtable saved = Skinny.ToolsCommon.SJSON.Load(Path.Combine(Dir, "bundle", "settings.ini"));
-		Assert.Equal(2560.0, ((System.Collections.ArrayList)saved["screen_resolution"])[0]);
+		Assert.Equal(2560.0, ((ArrayList)saved["screen_resolution"])[0]);
 		Assert.Equal(16.0 / 9.0, (double)saved["aspect_ratio"], 6);
 		Assert.Equal(true, saved["fullscreen"]);
 		Assert.Equal(0.25, ((Hashtable)saved["render_settings"])["g_tessellation_detail"]);
@@ -125,19 +116,15 @@ public class LauncherTests
 		Assert.Equal(0.0, saved["adapter_index"]);
 		Assert.Equal(1.0, saved["fullscreen_output"]);
 
-		string state = Launch("start");
-		Assert.Equal("2560 x 1440", Value(state, "resolution"));
-		Assert.Equal("2", Value(state, "aspect"));
-		Assert.Equal("False", Value(state, "window_mode"));
-		Assert.Equal("1", Value(state, "tessellation"));
+		Assert.Equal("2560 x 1440, 2, False, 1", Value(Launch("start"), "shown"));
 	}
 
 	[Fact]
 	public void PickingAHeaderSnapsBackToTheLastResolution()
 	{
 		Settings(Saved);
-		Assert.Equal("1280 x 1024", Value(Launch("pick", "0"), "resolution"));
-		Assert.Equal("1280 x 1024", Value(Launch("pick", "7"), "resolution"));
+		Assert.StartsWith("1280 x 1024,", Value(Launch("pick", "0"), "shown"));
+		Assert.StartsWith("1280 x 1024,", Value(Launch("pick", "7"), "shown"));
 	}
 
 	[Fact]
