@@ -92,7 +92,11 @@ public class HelperTests : IDisposable
 		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 		listener.Start();
 		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-		Assert.False(new ConsoleConnection("127.0.0.1", port + 1 == 65536 ? 1 : port + 1, false).IsConnected);
+		listener.Stop();
+		Assert.False(new ConsoleConnection("127.0.0.1", port, false).IsConnected);
+		listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		port = ((IPEndPoint)listener.LocalEndpoint).Port;
 		ConsoleConnection connection = new ConsoleConnection("127.0.0.1", port, false);
 		Assert.True(connection.IsConnected);
 		TcpClient peer = listener.AcceptTcpClient();
