@@ -216,8 +216,10 @@ namespace example
 			dlg.Filter = "DDS files|*.dds";
 			if (dlg.ShowDialog() != DialogResult.OK)
 				return;
-			_picture.Image = Utils.LoadDds(dlg.FileName, 128);
-			Log("LoadDds {0}: {1}", dlg.FileName, _picture.Image == null ? "can't be loaded" : "loaded");
+			Image image = Utils.LoadDds(dlg.FileName, 128);
+			// libgdiplus paints no 24bpp Bitmap on screen, so show a 32bpp copy.
+			_picture.Image = image == null ? null : new Bitmap(image);
+			Log("LoadDds {0}: {1}", dlg.FileName, image == null ? "can't be loaded" : "loaded");
 		}
 	}
 }
