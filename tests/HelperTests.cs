@@ -8,6 +8,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Skinny.ToolsCommon;
 using Xunit;
 
@@ -44,7 +45,8 @@ public class HelperTests : IDisposable
 	[Fact]
 	public void CompileRunsTheBuildExeWithQuotedArgumentsAndFailsOnStderr()
 	{
-		string exe = Write("build", "#!/bin/sh\nprintf '%s\\n' \"$@\"\n[ \"$2\" = fail ] && echo broken >&2\nexit 0\n");
+		string exe = Write("build", "#!/bin/sh\nprintf '%s\\n' \"$@\"\n[ \"$2\" = fail ] && echo broken >&2\n"
+			+ "[ \"$2\" = noisy ] && head -c 100000 /dev/zero | tr '\\0' w >&2\nexit 0\n");
 		Process.Start("chmod", "+x \"" + exe + "\"").WaitForExit();
 		BuildSettings settings = new BuildSettings { exe_path = exe, source_path = "src dir\\", data_path = "a\\\"b" };
 		ProjectSettings dialog = new ProjectSettings(settings);
@@ -57,6 +59,12 @@ public class HelperTests : IDisposable
 		settings.data_path = "fail";
 		Assert.False(dialog.Compile(out output, out error));
 		Assert.Equal("broken\n", error);
+
+		// More on standard error than its pipe holds must not stall the build.
+		settings.data_path = "noisy";
+		Task<bool> noisy = Task.Run(() => dialog.Compile(out output, out error));
+		Assert.True(noisy.Wait(20000));
+		Assert.Equal(100000, error.Length);
 	}
 
 	[Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 using System.Diagnostics;
+using System.Threading.Tasks;
 
 namespace Skinny.ToolsCommon
 {
@@ -248,11 +249,13 @@ namespace Skinny.ToolsCommon
 			proc.StartInfo.RedirectStandardError = true;
 			proc.StartInfo.UseShellExecute = false;
 			proc.Start();
-			// Standard output is read to the end before standard error. If the tool fills the
-			// error pipe first, both processes can block.
+			// Standard error is read on its own while standard output is read to the end, so a
+			// tool that fills either pipe first does not block.
+			Task<string>	error_read = proc.StandardError.ReadToEndAsync();
 			output = proc.StandardOutput.ReadToEnd();
-			error = proc.StandardError.ReadToEnd();
+			error = error_read.Result;
 			proc.WaitForExit();
+			proc.Dispose();
 			return error == "";
 		}
 		
