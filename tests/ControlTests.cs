@@ -75,6 +75,25 @@ public class ControlTests
 	}
 
 	[Fact]
+	public void CurveGridFollowsAnyXRange()
+	{
+		Curve curve = new Curve();
+		curve.Size = new Size(462, 150);
+		curve.XMin = 0.5f;
+		curve.XMax = 1.5f;
+		Bitmap painted = new Bitmap(462, 150);
+		Graphics g = Graphics.FromImage(painted);
+		MethodInfo paint = typeof(Curve).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance);
+		paint.Invoke(curve, new object[] { new PaintEventArgs(g, curve.ClientRectangle) });
+		// The gridline at 1.4 lies at x 384.6, between the Y gridlines at 0.6 and 0.8.
+		Assert.NotEqual(Color.White.ToArgb(), painted.GetPixel(384, 46).ToArgb());
+
+		// A span under a tenth still paints to the end.
+		curve.XMax = 0.55f;
+		Assert.True(System.Threading.Tasks.Task.Run(() => paint.Invoke(curve, new object[] { new PaintEventArgs(g, curve.ClientRectangle) })).Wait(20000));
+	}
+
+	[Fact]
 	public void ColorCurveAddsABlendedStopAndDeletesOneDraggedOut()
 	{
 		ColorCurve gradient = new ColorCurve();

@@ -143,14 +143,14 @@ namespace Skinny.ToolsCommon
 		}
 		
 		/// <summary>
-		/// Assumes X is in 0..1 and Points sorted by X; outside that range it returns the end
+		/// Assumes X is in XMin..XMax and Points sorted by X; outside that range it returns the end
 		/// values.
 		/// </summary>
 		float	Hermite( float x )
 		{
-			if( x <= 0.0f )
+			if( x <= XMin )
 				return Points[0].Y;
-			if ( x >= 1.0f )
+			if ( x >= XMax )
 				return Points[Points.Count-1].Y;
 			// Default to the last segment when no earlier segment holds x; the loop stops one
 			// short so i+1 stays in range.
@@ -183,6 +183,7 @@ namespace Skinny.ToolsCommon
 			{		
 				SolidBrush	bbrush = new SolidBrush( Color.White );
 				gfx.FillRectangle( bbrush, 0, 0, Width, Height );
+				bbrush.Dispose();
 			}
 			Pen 		pen = new Pen( Color.Black );
 			Pen 		penGrey = new Pen( Color.LightGray );
@@ -190,7 +191,8 @@ namespace Skinny.ToolsCommon
 			SolidBrush	brush = new SolidBrush( Color.Black );
 			StringFormat	format = new StringFormat();
 			format.Alignment = StringAlignment.Center;
-			for ( int x = (int) XMin*100; x <= (int) XMax*100; x += (int)((XMax-XMin)*10.0f) )
+			// Gridlines every tenth of the X span, counted in hundredths; at least one hundredth.
+			for ( int x = (int) (XMin*100); x <= (int) (XMax*100); x += Math.Max( 1, (int)((XMax-XMin)*10.0f) ) )
 			{
 				PointF	marker = ToPixel( new PointF( x/100.0f, YMin ) );
 				gfx.DrawLine( pen, marker, new PointF( marker.X, marker.Y + 5 ) );
@@ -216,6 +218,12 @@ namespace Skinny.ToolsCommon
 			PointF	hlim = ToPixel( new PointF( XRangeMax, YMin ) );
 			gfx.DrawLine( blackPen, min.X, min.Y, min.X, tlim.Y );
 			gfx.DrawLine( blackPen, min.X, min.Y, hlim.X, min.Y );
+			blackPen.Dispose();
+			pen.Dispose();
+			penGrey.Dispose();
+			font.Dispose();
+			brush.Dispose();
+			format.Dispose();
 			if ( Enabled )
 			{
 				Pen 		graphPen = new Pen( Color.Red, 1.0f );
@@ -232,6 +240,8 @@ namespace Skinny.ToolsCommon
 					}
 					gfx.FillEllipse( graphBrush, pxl.X-4.0f, pxl.Y-4.0f, 8.0f, 8.0f );
 				}
+				graphPen.Dispose();
+				graphBrush.Dispose();
 			}
 
 			if ( Enabled && Smooth )
@@ -243,6 +253,7 @@ namespace Skinny.ToolsCommon
 					PointF	pt = new PointF( x, Hermite( x ) );
 					PointF	ptT = new PointF( x + 0.01f, Hermite( x + 0.01f ) );
 					gfx.DrawLine( graphPen, ToPixel( pt ), ToPixel( ptT ) );
+					graphPen.Dispose();
 				}
 			}
 		}
@@ -430,6 +441,7 @@ namespace Skinny.ToolsCommon
 			if( EditKey != null )
 			{
 				Controls.Remove( EditKey );
+				EditKey.Dispose();
 				EditKey = null;
 			}
 		}
