@@ -170,6 +170,10 @@ public class ControlTests
 		slider.SetValue(0.25, false);
 		Assert.Equal(new List<string> { "s2=1", "s2=0.5" }, calls);
 		Assert.Equal(25, Field<HScrollBar>(slider, "_hsb").Value);
+
+		double[] one = { 1, 1 };
+		Vector2Slider vector2 = new Vector2Slider("v", 400, one, new double[2], new double[] { 10, 10 }, one, "v", null);
+		Assert.True(vector2.Height >= Field<FlowLayoutPanel>(vector2, "_layout").Bottom);
 	}
 
 	class Node : IHasChildren

@@ -104,8 +104,9 @@ namespace Skinny.ToolsCommon
         
         private void SliderMoved(object sender, ScrollEventArgs e)
         {
-        	// Values coming from the bar are always min plus a whole number of steps.
-        	double v = _min + _scale * _hsb.Value;
+        	// Values coming from the bar are always min plus a whole number of steps. The bar
+        	// takes its new position only after this event, so it is read from the event.
+        	double v = _min + _scale * e.NewValue;
         	
             _value.Text = v.ToString();
             
@@ -169,7 +170,7 @@ namespace Skinny.ToolsCommon
             _layout.Controls.Add(_slider[1]);
             _layout.Location = new Point(0, 15);
             
-            Size = new Size(width, _layout.Height);
+            Size = new Size(width, _layout.Height + 15);
             Text = label;
             
             Controls.Add(_layout);
@@ -216,7 +217,7 @@ namespace Skinny.ToolsCommon
             _layout.Controls.Add(_slider[2]);
             _layout.Location = new Point(0, 15);
             
-            Size = new Size(width, _layout.Height);
+            Size = new Size(width, _layout.Height + 15);
             Text = label;
             
             Controls.Add(_layout);
