@@ -201,6 +201,8 @@ public class ControlTests
 		form.Show();
 		ObjectTree tree = new ObjectTree(view, root);
 
+		Assert.Null(tree.SelectedObject);
+		Assert.Null(tree.ParentObject(branch));
 		tree.NodeFor(branch).Expand();
 		tree.SelectedObject = leaf;
 		Assert.Same(branch, tree.ParentObject(leaf));

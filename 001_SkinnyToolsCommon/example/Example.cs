@@ -178,8 +178,7 @@ namespace example
 
 		void TreeSelected(object sender, TreeViewEventArgs e)
 		{
-			object parent = e.Node.Parent == null ? null : _object_tree.ParentObject(_object_tree.SelectedObject);
-			Log("SelectedObject {0}, ParentObject {1}", _object_tree.SelectedObject, parent);
+			Log("SelectedObject {0}, ParentObject {1}", _object_tree.SelectedObject, _object_tree.ParentObject(_object_tree.SelectedObject));
 		}
 
 		void Compile(object sender, EventArgs e)

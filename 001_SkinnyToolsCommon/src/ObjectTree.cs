@@ -32,7 +32,8 @@ namespace Skinny.ToolsCommon
 
         public object ObjectFor(TreeNode tn)
         {
-            return ((tn as ObjectTreeNode).Data as object);
+            // No node, as with no selection or a top-level node's parent, gives null.
+            return tn == null ? null : ((tn as ObjectTreeNode).Data as object);
         }
 
         public object SelectedObject 
