@@ -94,6 +94,7 @@ namespace Skinny.ToolsCommon
             b.InterpolationColors = blend;
 
             g.FillRectangle(b, ClientRectangle);
+            b.Dispose();
 
             float px;
             SolidBrush gsb;
@@ -116,6 +117,8 @@ namespace Skinny.ToolsCommon
                 }
                 
                 g.DrawRectangle(p, px - 3, -5, 6, Height + 10);
+                gsb.Dispose();
+                p.Dispose();
             }
 
         }
@@ -269,6 +272,7 @@ namespace Skinny.ToolsCommon
 
             // A cancelled dialog keeps the initial colour, so the stop is unchanged.
             gs.Color = dlog.Color;
+            dlog.Dispose();
 
             // Update the view
             Invalidate();

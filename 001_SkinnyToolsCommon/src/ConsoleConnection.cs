@@ -46,9 +46,9 @@ namespace Skinny.ToolsCommon
 
 		private void Connect(string ip, int port)
 		{
+			TcpClient client = new TcpClient();
 			try
 			{
-				TcpClient client = new TcpClient();
 				client.Connect(ip, port);
 				// The field is assigned only after a successful connect, so IsConnected never sees
 				// a half-open client.
@@ -56,6 +56,7 @@ namespace Skinny.ToolsCommon
 			}
 			catch (SocketException)
 			{
+				client.Close();
 				_client = null;
 			}
 		}

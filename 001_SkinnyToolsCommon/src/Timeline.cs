@@ -107,6 +107,7 @@ namespace Skinny.ToolsCommon
 			// draw background
 			solid_brush = new SolidBrush(BackgroundColor);
 			g.FillRectangle(solid_brush, 0, 0, Width, Height);
+			solid_brush.Dispose();
 			
 			// draw ticks
 			Pen p = new Pen(TickColor, 1);
@@ -155,7 +156,12 @@ namespace Skinny.ToolsCommon
 				// The integer halving of 5 gives 2, so each marker spans x - 2 to x + 3.
 				g.FillRectangle(solid_brush, x - _marker_size / 2, _marker_indent, _marker_size, Height - _marker_indent * 2);
 				g.DrawRectangle(outline, x - _marker_size / 2, _marker_indent, _marker_size, Height - _marker_indent * 2);
+				solid_brush.Dispose();
 			}
+			outline.Dispose();
+			p.Dispose();
+			tick_brush.Dispose();
+			tick_format.Dispose();
 			
 			// draw selected stop
 			if(_marker_selection != null)
@@ -188,7 +194,11 @@ namespace Skinny.ToolsCommon
                              label_x + 5,
                              Height / 2,
                              string_format);
+				solid_brush.Dispose();
+				solid_brush2.Dispose();
+				string_format.Dispose();
 			}
+			tick_font.Dispose();
 		}
 		
 		// detect a click and keep track of which

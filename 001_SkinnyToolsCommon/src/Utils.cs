@@ -98,7 +98,8 @@ namespace Skinny.ToolsCommon
 			attr.SetColorMatrix(cm);
 			g.DrawImage(b, new Rectangle(0, 0, size, size), 0, 0, b.Width, b.Height, GraphicsUnit.Pixel, attr);
 			g.Dispose();
-			// The bitmap DevIL loaded is not disposed here.
+			attr.Dispose();
+			b.Dispose();
 			b = r;
 			return b;
 		}
