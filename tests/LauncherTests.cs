@@ -33,6 +33,8 @@ public class LauncherTests
 			tessellation.SelectedIndex = int.Parse(args[4]);
 			Invoke(form, "run_Click");
 		}
+		if (args[0] == "save")
+			Invoke(form, "run_Click");
 		if (args[0] == "pick")
 			resolution.SelectedIndex = int.Parse(args[1]);
 		if (args[0] == "credits")
@@ -90,8 +92,16 @@ public class LauncherTests
 	{
 		Settings(Saved);
 		string state = Launch("start");
-		Assert.Equal("Stand-in Display Adapter - Output 0||800 x 600|1024 x 768|1280 x 720|1280 x 1024|1920 x 1080||Stand-in Display Adapter - Output 1||2560 x 1440|", Value(state, "items"));
+		Assert.Equal("Stand-in Display Adapter - Output 0||800 x 600|1024 x 768|1280 x 720|1280 x 1024|1920 x 1080||Stand-in Display Adapter - Output 1||1280 x 720|1920 x 1080|2560 x 1440|"
+			+ "|Stand-in Display Adapter - Output 2||1280 x 720|1600 x 900|", Value(state, "items"));
 		Assert.Equal("1280 x 1024, 1, True, 2", Value(state, "shown"));
+
+		// A saved output keeps its own nearest size, which Run saves with it.
+		Settings(Saved.Replace("1280, 1000", "1920, 1080") + "adapter_index = 0\nfullscreen_output = 1\n");
+		Launch("save");
+		Hashtable saved = Skinny.ToolsCommon.SJSON.Load(Path.Combine(Dir, "bundle", "settings.ini"));
+		Assert.Equal(1920.0, ((ArrayList)saved["screen_resolution"])[0]);
+		Assert.Equal(1.0, saved["fullscreen_output"]);
 	}
 
 	[Fact]

@@ -71,6 +71,8 @@ namespace launcher
 						+ user_key.GetValue("Path", "").ToString();
 
 					System.Environment.SetEnvironmentVariable("Path", path);
+					sys_key.Close();
+					user_key.Close();
 				}
 			}
 
@@ -130,20 +132,24 @@ namespace launcher
 						{ resolution_start = _resolution.Items.Count, adapter = i, output = j }
 						);
 
-					// With a non-zero wanted adapter or output, the best distance resets per
-					// output, so the last output with any new mode claims the selection.
-					if (wanted_adapter_index > 0 || wanted_output > 0)
+					// With a non-zero wanted adapter or output, the best distance resets at that
+					// output and no later output takes the selection from it; earlier outputs
+					// hold it only when that output is missing.
+					bool wanted = (wanted_adapter_index > 0 || wanted_output > 0) && i == wanted_adapter_index && j == wanted_output;
+					if (wanted)
 						dist = double.MaxValue;
 
 					var output = adapter.GetOutput(j);
 					var modes = output.GetDisplayModeList(Format.R8G8B8A8_UNorm, DisplayModeEnumerationFlags.Interlaced);
+					var listed = new List<string>();
 					foreach (var mode in modes)
 					{
 						string value = string.Format("{0} x {1}", mode.Width, mode.Height);
-						// A mode already listed, even under an earlier output, is not added again,
-						// so lists after the first output hold only new sizes.
-						if (!_resolution.Items.Contains(value))
+						// A size the output reports more than once (other refresh rates, say) is
+						// listed once; each output lists all of its sizes.
+						if (!listed.Contains(value))
 						{
+							listed.Add(value);
 							_resolution.Items.Add(value);
 
 							var dw = mode.Width - wanted_width;
@@ -158,8 +164,13 @@ namespace launcher
 							}
 						}
 					}
+					output.Dispose();
+					if (wanted)
+						dist = double.MinValue;
 				}
+				adapter.Dispose();
 			}
+			factory.Dispose();
 
 			_resolution.SelectedIndex = _selected_index;
 		}

@@ -1,6 +1,17 @@
 // Stand-in for SlimDX's DXGI classes, holding only what the launcher names. DXGI is a Windows
-// device API; this reports one adapter with two outputs and a short fixed list of display modes.
+// device API; this reports one adapter with three outputs and a short fixed list of display modes.
 using System.Collections.ObjectModel;
+
+namespace SlimDX
+{
+	// Nothing here holds a device handle, so there is nothing to release.
+	public class ComObject : System.IDisposable
+	{
+		public void Dispose()
+		{
+		}
+	}
+}
 
 namespace SlimDX.DXGI
 {
@@ -39,7 +50,7 @@ namespace SlimDX.DXGI
 		public string Description = "Stand-in Display Adapter";
 	}
 
-	public class Output
+	public class Output : ComObject
 	{
 		ModeDescription[] _modes;
 
@@ -54,15 +65,16 @@ namespace SlimDX.DXGI
 		}
 	}
 
-	public class Adapter
+	public class Adapter : ComObject
 	{
 		public AdapterDescription Description = new AdapterDescription();
 
-		// The second output repeats some sizes of the first and adds one of its own.
+		// The later outputs repeat some sizes of the first and add one of their own.
 		Output[] _outputs = new Output[]
 		{
 			new Output(new ModeDescription(800, 600), new ModeDescription(1024, 768), new ModeDescription(1280, 720), new ModeDescription(1280, 1024), new ModeDescription(1920, 1080)),
 			new Output(new ModeDescription(1280, 720), new ModeDescription(1920, 1080), new ModeDescription(2560, 1440)),
+			new Output(new ModeDescription(1280, 720), new ModeDescription(1600, 900)),
 		};
 
 		public int GetOutputCount()
@@ -76,7 +88,7 @@ namespace SlimDX.DXGI
 		}
 	}
 
-	public class Factory
+	public class Factory : ComObject
 	{
 		public int GetAdapterCount()
 		{
