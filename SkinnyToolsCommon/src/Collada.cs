@@ -50,7 +50,7 @@ namespace Skinny.ToolsCommon
         /// Maps each named child node to its own subtree, and a node with no named children yields
         /// null. A duplicate sibling name overwrites the earlier entry.
         /// </summary>
-        Hashtable PouplateNodeHierarchy(XmlNode n)
+        Hashtable PopulateNodeHierarchy(XmlNode n)
         {
             Hashtable node = new Hashtable();
 
@@ -60,7 +60,7 @@ namespace Skinny.ToolsCommon
                 XmlNode attrs = children[i].Attributes.GetNamedItem("name");
                 if (attrs != null)
                 {
-                    node[attrs.Value] = PouplateNodeHierarchy(children[i]);
+                    node[attrs.Value] = PopulateNodeHierarchy(children[i]);
                 }
             }
 
@@ -88,7 +88,7 @@ namespace Skinny.ToolsCommon
                 XmlNode attrs = nodes[i].Attributes.GetNamedItem("name");
                 if (attrs != null)
                 {
-                    top[attrs.Value]=PouplateNodeHierarchy(nodes[i]);
+                    top[attrs.Value]=PopulateNodeHierarchy(nodes[i]);
                 }
             }
 
