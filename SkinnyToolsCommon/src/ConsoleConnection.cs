@@ -165,7 +165,7 @@ namespace Skinny.ToolsCommon
 		public void Send(Hashtable msg)
 		{
 			// The newline terminates the message for the receiver, matching how Poll splits input.
-			string m = JSON.Encode(msg) + (char)'\n';
+			string m = JSON.Encode(msg) + '\n';
 
 			// ASCII encoding turns any non-ASCII character into '?'.
 			byte[] b = System.Text.Encoding.ASCII.GetBytes(m);

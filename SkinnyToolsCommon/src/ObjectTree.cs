@@ -33,7 +33,7 @@ namespace Skinny.ToolsCommon
         public object ObjectFor(TreeNode tn)
         {
             // No node, as with no selection or a top-level node's parent, gives null.
-            return tn == null ? null : ((tn as ObjectTreeNode).Data as object);
+            return tn == null ? null : (tn as ObjectTreeNode).Data;
         }
 
         public object SelectedObject 

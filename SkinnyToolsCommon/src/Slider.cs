@@ -61,7 +61,7 @@ namespace Skinny.ToolsCommon
         
         	// This must be computed before Maximum is enlarged below, or each position would map
         	// to the wrong value.
-        	_scale = (double)(max - _min) / _hsb.Maximum;
+        	_scale = (max - _min) / _hsb.Maximum;
         	
         	// A user can only scroll to Maximum - LargeChange + 1. Adding LargeChange - 1 keeps
         	// the step count (100 above) reachable by dragging.

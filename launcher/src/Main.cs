@@ -249,7 +249,7 @@ namespace launcher
 		{
 			// Settings are saved before start so the demo reads the new values.
 			WriteSettings();
-			Process.Start(@Path(@"exe\stone_giant.exe"), "-bundle-dir bundle");
+			Process.Start(Path(@"exe\stone_giant.exe"), "-bundle-dir bundle");
 		}
 
 		private void lng_Click(object sender, EventArgs e)
