@@ -105,7 +105,6 @@ namespace Skinny.ToolsCommon
                 gsb = new SolidBrush(gs.Color);
                 g.FillRectangle(gsb, px - 3, 0, 6, Height);
 
-                p = null;
                 // whatever - quickly hack in a visible marker
                 if (gs.Color.GetBrightness() > 0.5)
                 { 

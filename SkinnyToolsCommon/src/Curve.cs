@@ -138,8 +138,7 @@ namespace Skinny.ToolsCommon
 			float	h2 = t3 - 2.0f * t2 + t;
 			float	h3 = t3 - t2;
 			float	h4 = -2.0f * t3 + 3.0f * t2;
-			float	res = h1 * y1 + h2 * s1 + h3 * s2 + h4 * y2;
-			return res;
+			return h1 * y1 + h2 * s1 + h3 * s2 + h4 * y2;
 		}
 		
 		/// <summary>
@@ -170,8 +169,7 @@ namespace Skinny.ToolsCommon
 			// Neighbours past either end repeat the end point, which flattens the slope there.
 			float	y0 = Points[i > 0 ? i - 1 : 0].Y;
 			float	y3 = Points[i+2 < Points.Count ? i + 2 : Points.Count-1].Y;
-			float	res = Hermite( y0, y1, y2, y3, x1, x2, x );
-			return res;
+			return Hermite( y0, y1, y2, y3, x1, x2, x );
 		}
 
 		protected override void OnPaint( PaintEventArgs e )
@@ -203,7 +201,7 @@ namespace Skinny.ToolsCommon
 			format.Alignment = StringAlignment.Far;
 			format.LineAlignment = StringAlignment.Center;
 			// Y gridline step is about a fifth of the Y span, taken through EvenValue.
-			EvenValue	ym = new EvenValue( (double)((YMax - YMin) / 5.0f) );
+			EvenValue	ym = new EvenValue( (YMax - YMin) / 5.0f );
 			for ( int y = (int) Math.Ceiling( YMin / ym.Value ); y <= (int) Math.Floor( YMax / ym.Value ); y++ )
 			{
 				float	v = (float) (y * ym.Value * 100.0f);

@@ -100,8 +100,7 @@ namespace Skinny.ToolsCommon
 			g.Dispose();
 			attr.Dispose();
 			b.Dispose();
-			b = r;
-			return b;
+			return r;
 		}
 	}
 }
